@@ -408,9 +408,7 @@ public class Environment : MonoBehaviour {
 			destIds.AddRange(ids);
 		}
 
-		// Random.value can return 1, and then curId would equal Count. With an empty destIds,
-		// indexing fails.
-		int curId = (int)(Random.value * destIds.Count);
+		int curId = Random.Range(0, destIds.Count);
 		doors.init(this, left, destIds[curId], getCurrentColor());
 
 		destIds.RemoveAt(curId);
@@ -476,7 +474,7 @@ public class Environment : MonoBehaviour {
 	}
 
 	protected int getCurrentMaxRemove(){
-		return minToRem+(int)(Random.value * remDiff);
+		return minToRem+Random.Range(0, (int)remDiff);
 	}
 
 	protected Vector3 getDestPosition(Vector3 startPos, Vector3 dPos){

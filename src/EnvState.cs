@@ -1,0 +1,5 @@
+public enum EnvState {
+	IDLE,
+	PLAYING,
+	END
+}

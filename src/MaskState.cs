@@ -1,0 +1,5 @@
+public enum MaskState {
+	LOCKED,
+	UNLOCKED,
+	SELECTED
+}
