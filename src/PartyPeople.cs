@@ -136,6 +136,9 @@ public class PartyPeople : MonoBehaviour {
 
 	public void clearPeople(Transform newParent, Transform doors, int count){
 		removePeople(doors.position, doors.position, count, newParent);
+
+		// Guests still on their way stand in the old world and go with it.
+		tempPeople.Clear();
 	}
 
 	public void changeColor(Color c){

@@ -200,12 +200,14 @@ public class GameTests {
 		PackedSprite back = env.currentWorld.GetComponentsInChildren<PackedSprite>().Single(s => s.transform.position.z == 10f);
 		Assert.Equal(Color.Lerp(Color.black, env.getCurrentColor(), 0.5f), back.color);
 
-		scene.followCamera.transform.position = new Vector3(40f, 5f, -30f);
-		play(1 / 30f);
-		GroundObject[] grounds = env.currentWorld.GetComponentsInChildren<GroundObject>();
-		Assert.True(grounds.Min(g => g.transform.position.x) <= party.leftSpawnPoint.position.x);
-		Assert.True(grounds.Max(g => g.end.position.x) >= party.rightSpawnPoint.position.x);
-		Assert.All(grounds, g => Assert.Equal(Color.Lerp(Color.black, env.getCurrentColor(), 1f / 3f).g, g.currentRenderers[0].material.color.g, 4));
+		foreach (float x in new[]{ 40f, -40f }){
+			scene.followCamera.transform.position = new Vector3(x, 5f, -30f);
+			play(1 / 30f);
+			GroundObject[] grounds = env.currentWorld.GetComponentsInChildren<GroundObject>();
+			Assert.True(grounds.Min(g => g.transform.position.x) <= party.leftSpawnPoint.position.x);
+			Assert.True(grounds.Max(g => g.end.position.x) >= party.rightSpawnPoint.position.x);
+			Assert.All(grounds, g => Assert.Equal(Color.Lerp(Color.black, env.getCurrentColor(), 1f / 3f).g, g.currentRenderers[0].material.color.g, 4));
+		}
 	}
 
 	[Fact]
