@@ -399,8 +399,9 @@ public static class PlayerLoop {
 				sendAll(body.gameObject, "OnCollisionEnter", new Collision());
 			}
 		}
+		List<BoxCollider> withBody = boxes.Where(b => hasBody(b.transform)).ToList();
 		foreach (BoxCollider trigger in boxes.Where(b => b.isTrigger)) {
-			foreach (BoxCollider other in boxes.Where(b => b != trigger && hasBody(b.transform))) {
+			foreach (BoxCollider other in withBody.Where(b => b != trigger)) {
 				if (!trigger.overlaps(other)) {
 					touching.Remove((trigger, other));
 				}
