@@ -171,6 +171,9 @@ public class GameTests {
 		steady(1.1f);
 		Assert.True(Mathf.Abs(guest.transform.position.x - endX(guest.isLeft())) < dist);
 		Assert.Empty(env.currentWorld.bottomPart.transform.GetComponentsInChildren<Person>().Intersect(removed));
+		// With this seed, a Random.value here would be 1.
+		Random.InitState(1077281552);
+		Assert.InRange((int)call("getCurrentMaxRemove"), 3, 5);
 	}
 
 	[Fact]
@@ -217,6 +220,14 @@ public class GameTests {
 		Assert.Equal(new[]{ 1, 2 }, doors.Select(d => d.worldId).OrderBy(id => id));
 		Assert.True(doors.Min(d => d.transform.position.x) < endX(true) && doors.Max(d => d.transform.position.x) > endX(false));
 		Assert.Empty(party.getTempPeople());
+	}
+
+	[Fact]
+	public void aDoorSpawnsWhenTheRandomValueIsOne(){
+		// With this seed, a Random.value for the pick would be 1.
+		Random.InitState(29210659);
+		call("spawnNewDoors", true);
+		Assert.Single(env.currentWorld.GetComponentsInChildren<Doors>());
 	}
 
 	[Fact]
