@@ -314,7 +314,7 @@ public class Environment : MonoBehaviour {
 
 		World worldPref = getWorld(doors.worldId);
 
-		GameObject worldObj = GameObject.Instantiate(worldPref.gameObject) as GameObject;
+		GameObject worldObj = GameObject.Instantiate(worldPref.gameObject);
 		worldObj.transform.position = new Vector3(partyPeople.getPlayer().transform.position.x, currentWorld.transform.position.y, currentWorld.transform.position.z);
 
 		worldObj.transform.parent = currentWorld.transform.parent;
@@ -348,7 +348,7 @@ public class Environment : MonoBehaviour {
 
 		World worldPref = getWorld(worldId);
 		
-		GameObject worldObj = GameObject.Instantiate(worldPref.gameObject) as GameObject;
+		GameObject worldObj = GameObject.Instantiate(worldPref.gameObject);
 		worldObj.transform.position = Vector3.zero;
 		worldObj.transform.parent = currentWorld.transform.parent;
 		
@@ -388,7 +388,7 @@ public class Environment : MonoBehaviour {
 	}
 
 	protected void spawnNewDoors(bool left){
-		GameObject doorsObj = GameObject.Instantiate(doorsPrefab) as GameObject;
+		GameObject doorsObj = GameObject.Instantiate(doorsPrefab);
 
 		Doors doors = doorsObj.GetComponent<Doors>();
 

@@ -222,7 +222,7 @@ public class FollowCamera : MonoBehaviour {
 	}
 
 	protected void setStartCameraAspect(){
-		float myAspect = (float) Screen.width / (float)Screen.height;
+		float myAspect = (float) Screen.width / Screen.height;
 
 		// The field of view is scaled from 60° at 16:9 so that narrower screens get a wider view.
 		cam.fieldOfView = 60f / myAspect * (16f/9f);

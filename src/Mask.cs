@@ -35,7 +35,7 @@ public class Mask : SpawnedObject {
 
 	public void fallDown(Transform newParent, bool addRotation = true, float destroyTime = -1){
 		Transform tr = transform;
-		tr.transform.parent = newParent;
+		tr.parent = newParent;
 		
 		Rigidbody rb = tr.gameObject.GetComponent<Rigidbody>();
 		if (rb == null){

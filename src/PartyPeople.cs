@@ -36,7 +36,7 @@ public class PartyPeople : MonoBehaviour {
 		started = false;
 		transform.rotation = Quaternion.identity;
 
-		player = (Instantiate(playerPrefab) as GameObject).GetComponent<Person>();
+		player = Instantiate(playerPrefab).GetComponent<Person>();
 		player.maskId = maskId;
 		player.mask.setId(maskId);
 		player.init(env, 0, false);
