@@ -207,10 +207,6 @@ public class Environment : MonoBehaviour {
 	}
 
 	public void performContinue(){
-		Mask maskPref = gameEngine.getCurrentMaskPrefab();
-		int curInd = gameEngine.getMaskMoc(maskPref.maskId)-1;
-
-
 		partyPeople.createPlayer(this, gameEngine.getCurrentMaskId(), gameEngine.getPlayerPrefab());
 
 		updateToColor(maxColor);
