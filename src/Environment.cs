@@ -141,7 +141,7 @@ public class Environment : MonoBehaviour {
 	public void setPlaying(){
 		envState = EnvState.PLAYING;
 
-		handleLevelChange(0, 0.5f);
+		handleLevelChange(0, colorChangeSpeed);
 		gameEngine.showNextLevel(currentWorld.worldName);
 
 	}
