@@ -75,7 +75,7 @@ public class Environment : MonoBehaviour {
 
 	protected Color startColor;
 	protected Color destColor;
-	protected float colorChangeStart;
+	protected float colorChangeTime;
 
 	protected float currentColorChangeSpeed;
 
@@ -393,8 +393,8 @@ public class Environment : MonoBehaviour {
 		doors.transform.parent = transform;
 		Vector3 startPos = left? partyPeople.leftSpawnPoint.position : partyPeople.rightSpawnPoint.position;
 		Person dest = partyPeople.getDest(left);
-		Vector3 destPos1 = getDestPosition (startPos, left?dest.leftHand.position : dest.rightHand.position);
-		destPos1 += new Vector3(0f, 0, 0.8f);
+		Vector3 destPos = getDestPosition (startPos, left?dest.leftHand.position : dest.rightHand.position);
+		destPos += new Vector3(0f, 0, 0.8f);
 
 		// The destination pool is refilled only for the first door of a world. Later doors take
 		// ids that have not been used yet, so the two doors lead to different worlds.
@@ -409,7 +409,7 @@ public class Environment : MonoBehaviour {
 
 		destIds.RemoveAt(curId);
 
-		doors.setGoTo(startPos, destPos1, false);
+		doors.setGoTo(startPos, destPos, false);
 		doors.transform.parent = currentWorld.transform;
 
 		spawnedDoorsOnSides[left?0:1] = true;
@@ -428,11 +428,11 @@ public class Environment : MonoBehaviour {
 
 		Vector3 startPos = left? partyPeople.leftSpawnPoint.position : partyPeople.rightSpawnPoint.position;
 		Person dest = partyPeople.getDest(left);
-		Vector3 destPos1 = getDestPosition (startPos, left?dest.leftHand.position : dest.rightHand.position);
+		Vector3 destPos = getDestPosition (startPos, left?dest.leftHand.position : dest.rightHand.position);
 
 
 		pers.init(this, partyPeople.getPeopleNumber(), left);
-		pers.setGoTo(startPos, destPos1, dest);
+		pers.setGoTo(startPos, destPos, dest);
 
 
 		partyPeople.addTempPerson(pers);
@@ -450,14 +450,14 @@ public class Environment : MonoBehaviour {
 			bool left = tempPeople[i].isLeft();
 
 			Person dest = partyPeople.getDest(left);
-			Vector3 destPos1 = getDestPosition (tempPeople[i].transform.position, left?dest.leftHand.position : dest.rightHand.position);
+			Vector3 destPos = getDestPosition (tempPeople[i].transform.position, left?dest.leftHand.position : dest.rightHand.position);
 
-			tempPeople[i].setGoTo(tempPeople[i].transform.position, destPos1, dest);
+			tempPeople[i].setGoTo(tempPeople[i].transform.position, destPos, dest);
 		}
 	}
 
-	protected void removePeople(int peop){
-		partyPeople.removePeople(partyPeople.leftSpawnPoint.position - Vector3.right*5, partyPeople.rightSpawnPoint.position + Vector3.right*5, peop, currentWorld.bottomPart.transform);
+	protected void removePeople(int count){
+		partyPeople.removePeople(partyPeople.leftSpawnPoint.position - Vector3.right*5, partyPeople.rightSpawnPoint.position + Vector3.right*5, count, currentWorld.bottomPart.transform);
 		lastSpawnTime = Time.time;
 
 		updatePeopleOnStick();
@@ -481,14 +481,14 @@ public class Environment : MonoBehaviour {
 		float min;
 		float max;
 
-		getMinFactor(out min, out max);
+		getMinMaxFactor(out min, out max);
 
 		// The target is placed 30–50% of the way back toward the spawn point from the hand's x.
 		// The range widens with chain size up to 70–90%.
 		return normPos + delta * (min + Random.value * (max - min));
 	}
 
-	protected void getMinFactor(out float min, out float max){
+	protected void getMinMaxFactor(out float min, out float max){
 		min = 0.3f;
 		max = 0.5f;
 
@@ -521,7 +521,7 @@ public class Environment : MonoBehaviour {
 	protected void handleLevelChange(int level, float speed){
 		startColor = maxColor;
 		destColor = getColor(level);
-		colorChangeStart = 0f;
+		colorChangeTime = 0f;
 		blowingIn = true;
 
 		currentColorChangeSpeed = speed;
@@ -529,9 +529,9 @@ public class Environment : MonoBehaviour {
 	}
 
 	protected void handleColorDiffing(){
-		if (colorChangeStart < 1f){
-			colorChangeStart += Time.deltaTime * currentColorChangeSpeed;
-			maxColor = Color.Lerp (startColor, destColor, colorChangeStart);
+		if (colorChangeTime < 1f){
+			colorChangeTime += Time.deltaTime * currentColorChangeSpeed;
+			maxColor = Color.Lerp (startColor, destColor, colorChangeTime);
 
 			updateToColor(maxColor);
 		}

@@ -179,7 +179,7 @@ public class GameTests {
 	[Fact]
 	public void targetSpotBendSpeedAndStageStrengthRules(){
 		object[] factors = new object[2];
-		call("getMinFactor", factors);
+		call("getMinMaxFactor", factors);
 		Assert.Equal(new[]{ 0.31f, 0.52f }, factors.Cast<float>().Select(f => (float)System.Math.Round(f, 4)));
 
 		foreach (float[] step in new[]{ new[]{ 2f, 2.1f }, new[]{ 3f, 3.05f }, new[]{ 4f, 4.01f } }){
@@ -194,7 +194,7 @@ public class GameTests {
 		for (int i=0;i<40;i++){
 			party.add(Object.Instantiate(env.peopleGenerator.peoplePrefabs[0]), false);
 		}
-		call("getMinFactor", factors);
+		call("getMinMaxFactor", factors);
 		Assert.Equal(new[]{ 0.7f, 0.9f }, factors.Cast<float>());
 	}
 
