@@ -121,8 +121,8 @@ public class Environment : MonoBehaviour {
 
 			// Depth is measured from the camera in units of 10, and its reciprocal is the
 			// brightness. A sprite 20 units ahead gets delta 0.5, halfway between minColor and
-			// maxColor. Sprites level with or behind the camera give zero or negative values,
-			// which the clamp pins to 0.01.
+			// maxColor. Sprites behind the camera give negative values, which the clamp pins to
+			// 0.01.
 			float delta = backSprites[i].transform.position.z - camZ;
 			delta /= 10f;
 			delta = 1f / delta;
